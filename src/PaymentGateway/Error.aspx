@@ -1,0 +1,2 @@
+<%@ Page Language="C#" %>
+Sorry, your payment could not be processed.

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" CodeFile="ResultBillDesk.aspx.cs" Inherits="PaymentGateway_ResultBillDesk" %>
