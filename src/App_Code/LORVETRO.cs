@@ -18,8 +18,9 @@ namespace LORVETRO
         {
             string strFolder = HttpRuntime.AppDomainAppPath + "App_Data";
             Directory.CreateDirectory(strFolder);
-            File.AppendAllText(Path.Combine(strFolder, strCategory + ".log"),
-                DateTime.Now.ToString("s") + " " + strPage + " " + strMethod + " " + strMessage + Environment.NewLine);
+            lock (typeof(LogWriter))
+                File.AppendAllText(Path.Combine(strFolder, strCategory + ".log"),
+                    DateTime.Now.ToString("s") + " " + strPage + " " + strMethod + " " + strMessage + Environment.NewLine);
         }
     }
 }
@@ -37,9 +38,9 @@ namespace LORVETRO.iNetNet
             bool blnPaid = nvsResponse["ErrorStatus"] == "NA";
             LogWriter.WriteLog(strPage, "ProcessBankResponse", "Order " + nvsResponse["CustomerID"] + " Txn " + nvsResponse["TxnReferenceNo"]
                 + " Amount " + nvsResponse["TxnAmount"] + (blnPaid ? " paid" : " failed") + " Referrer " + strReferrer, "PG");
-            HttpContext.Current.Response.Write(blnPaid
+            HttpContext.Current.Response.Write(HttpUtility.HtmlEncode(blnPaid
                 ? "Payment of " + nvsResponse["TxnAmount"] + " " + nvsResponse["CurrencyName"] + " received, reference " + nvsResponse["TxnReferenceNo"]
-                : "Payment failed: " + nvsResponse["ErrorDescription"]);
+                : "Payment failed: " + nvsResponse["ErrorDescription"]));
         }
     }
 }
