@@ -19,9 +19,9 @@ public partial class PaymentGateway_ResultBillDesk : LORVETRO.BasePageUI
             {
                 LORVETRO.LogWriter.WriteLog("ResultBillDesk.aspx", "Page_Load", Convert.ToString(Request.UrlReferrer),
                     "PG");
-                if (Request.QueryString["msg"] != null && Convert.ToString(Request.QueryString["msg"]).Length > 0)
+                if (Request.QueryString["msg"] != null && Request.QueryString["msg"].Length > 0)
                 {
-                    string strResponse = Convert.ToString(Request.QueryString["msg"]).Trim();
+                    string strResponse = Request.QueryString["msg"].Trim();
                     LORVETRO.LogWriter.WriteLog("ResultBillDesk.aspx", "Page_Load", "Response " + strResponse,
                         "PG");
                     string[] arrResponse = strResponse.Split('|');
